@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Sets the animator's "speed" parameter to a random value on each state entry.
+/// </summary>
+public class AnimationRandomSpeed : StateMachineBehaviour
+{
+    public float minSpeed;
+    public float maxSpeed;
+    private float speed;
+
+    private void Awake()
+    {
+        // Range between minSpeed and maxSpeed; StateMachineBehaviour gets no per-frame Update
+        // call, so the value from Awake is the one reused.
+        speed = Random.Range(minSpeed, maxSpeed);
+    }
+
+    void Update()
+    {
+        speed = Random.Range(minSpeed, maxSpeed);
+    }
+
+    public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        
+        animator.SetFloat("speed", speed);
+    }
+}
