@@ -47,7 +47,7 @@ public static class CommonIncludes
     /// Walks a slash-separated path such as "a/b", searching all descendants, inactive ones
     /// included, at each level.
     /// </summary>
-    public static GameObject getChildGameObject(GameObject fromGameObject, string withName)
+    public static GameObject getChildGameObject(this GameObject fromGameObject, string withName)
     {
         string[] names = withName.Split('/');
         GameObject resultObject = fromGameObject;

@@ -79,7 +79,7 @@ public class Figure : MonoBehaviour
         Vector2 ray_point;
         if (move_component.move_direction == MOVE_DIRECTION.MOVE_TOP)
             ray_point = Vector2.up;
-        else if (move_component.move_direction == MOVE_DIRECTION.MOVE_DOWN)
+        else if (move_component.move_direction == MOVE_DIRECTION.MOVE_BOTTOM)
             ray_point = Vector2.down;
         else if (move_component.move_direction == MOVE_DIRECTION.MOVE_LEFT)
             ray_point = Vector2.left;

@@ -200,7 +200,7 @@ public class GameZone : MonoBehaviour
         // The rotation is set while the arrow is parented to the board, so the angle is not
         // inherited from the figure.
         help_arrow.transform.parent = transform;
-        if (_type == MOVE_TYPE.MOVE_VERTICAL)
+        if (_type == MOVE_TYPE.MOVE_TYPE_VERTICAL)
             help_arrow.transform.rotation = Quaternion.Euler(0.0f, 0.0f, 90.0f);
         else
             help_arrow.transform.rotation = Quaternion.Euler(0.0f, 0.0f, 0.0f);

@@ -89,7 +89,7 @@ public class LampSocket : MonoBehaviour {
 	}
 
 	void OnMouseUp() {
-		GameZone.Instance.setCurrentSocket(null);
+		GameZone.Instance.setCurrentSocket((LampSocket)null);
 	}
 
 	void OnMouseEnter() {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System.Xml.Serialization;
-using UnityEngine.Networking;
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.Advertisements;
@@ -169,7 +168,7 @@ public class LevelController : MonoBehaviour
 		//Когда выиграл, отключаем объекты на поле
 		GameZone.Instance.disableFiguresCollider(true);
 		GameZone.Instance.disableSocketsCollider(true);
-		GameZone.Instance.setCurrentSocket(null);
+		GameZone.Instance.setCurrentSocket((LampSocket)null);
 		CellController.Instance.disableAllCells(true);
 
 		//Анимация победы
