@@ -23,6 +23,8 @@ public class Player
         }
         Engine.reset();
         SceneManager.LoadScene(scene);
+        // The first frame loads the scene, the second starts it.
+        Engine.frame();
         Engine.frame();
     }
 
@@ -105,7 +107,14 @@ public class Player
             var type = method.GetParameters()[0].ParameterType;
             args = new[] { type == typeof(GameObject) ? find(argument) : Convert.ChangeType(argument, type, CultureInfo.InvariantCulture) };
         }
-        method.Invoke(component, args);
+        try
+        {
+            method.Invoke(component, args);
+        }
+        catch (TargetInvocationException e)
+        {
+            Debug.LogException(e.InnerException);
+        }
     }
 
     static void show(GameObject go, int depth)
