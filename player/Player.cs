@@ -81,7 +81,7 @@ public class Player
     }
 
     /// <summary>NAME#N picks the Nth object of that name, active ones first.</summary>
-    static GameObject find(string name)
+    public static GameObject find(string name)
     {
         var parts = name.Split('#');
         int index = parts.Length > 1 ? int.Parse(parts[1]) - 1 : 0;
