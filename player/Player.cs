@@ -92,20 +92,23 @@ public class Player
 
     static void send(string name, string method_name, string argument)
     {
+        int given = argument == null ? 0 : 1;
         var target = find(name);
         var found = target?.GetComponents<Component>().SelectMany(c => c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-            .Where(m => m.Name == method_name && m.GetParameters().Length == (argument == null ? 0 : 1)).Select(m => (c, m))).FirstOrDefault();
+            .Where(m => m.Name == method_name && m.GetParameters().Length >= given && m.GetParameters().Count(p => !p.IsOptional) <= given)
+            .Select(m => (c, m))).FirstOrDefault();
         if (found?.m == null)
         {
             Console.WriteLine($"No method {method_name} on {name}");
             return;
         }
         var (component, method) = found.Value;
-        object[] args = null;
+        // Parameters not given take their defaults, as a button wired without an argument does.
+        var args = method.GetParameters().Select(p => p.DefaultValue).ToArray();
         if (argument != null)
         {
             var type = method.GetParameters()[0].ParameterType;
-            args = new[] { type == typeof(GameObject) ? find(argument) : Convert.ChangeType(argument, type, CultureInfo.InvariantCulture) };
+            args[0] = type == typeof(GameObject) ? find(argument) : Convert.ChangeType(argument, type, CultureInfo.InvariantCulture);
         }
         try
         {
