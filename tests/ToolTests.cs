@@ -60,6 +60,22 @@ public class ToolTests : GameTest
     }
 
     [Fact]
+    public void wavePathsRunFromStartToTargetRoundLinesUnlessTheirColourIsExcluded()
+    {
+        openBoard();
+        drag((2, 0), (2, 1), (2, 2), (2, 3));
+        var round = CellController.Instance.getWavePath(new Vector2(0, 1), new Vector2(3, 1));
+        Assert.Equal(new Vector2(0, 1), round.First());
+        Assert.Equal(new Vector2(3, 1), round.Last());
+        Assert.Equal(10, round.Count);
+        Assert.All(round.Zip(round.Skip(1)), p => Assert.Equal(1, Mathf.Abs(p.First.x - p.Second.x) + Mathf.Abs(p.First.y - p.Second.y)));
+        Assert.DoesNotContain(round, c => CellController.Instance.getCell(c).getLineColor() == "blue");
+        Assert.Equal(4, CellController.Instance.getWavePath(new Vector2(0, 1), new Vector2(3, 1), "blue").Count);
+        // F1 on (4, 2)-(4, 3) and the red lamp on (5, 1) leave only the way round below.
+        Assert.Equal(6, CellController.Instance.getWavePath(new Vector2(3, 2), new Vector2(5, 3)).Count);
+    }
+
+    [Fact]
     public void theProfileIsKeptBetweenRuns()
     {
         string home = Path.Combine(Path.GetTempPath(), "game-profile-" + System.Guid.NewGuid());
