@@ -35,6 +35,8 @@ public class Stage2_generation : MonoBehaviour
         {
             for (int j = 0; j < n; j++ )
             {
+                // Cell 0 is a vertex too, so -1 marks a pair with no middle vertex.
+                path[i, j] = -1;
                 // Left neighbour, skipped in the first column so row ends don't wrap.
                 if( (i-1 == j) && (i%desk_size != 0) )
                 {
@@ -66,7 +68,7 @@ public class Stage2_generation : MonoBehaviour
                     if (graph[i, j] + graph[j, k] < graph[i, k])
                     {
                         graph[i, k] = graph[i, j] + graph[j, k];
-                        // Stores the middle vertex; a zero means there is no middle vertex, so the
+                        // Stores the middle vertex; -1 means there is no middle vertex, so the
                         // pair is directly linked.
                         path[i, k] = j;
                     }
@@ -105,8 +107,8 @@ public class Stage2_generation : MonoBehaviour
     {
         Debug.Log("from: " + from + "    to: " + to);
 
-        // A zero in path[] means there is no middle vertex, so recursion stops there.
-        if (from == to || to == 0)
+        // A -1 in path[] means there is no middle vertex, so recursion stops there.
+        if (from == to || to == -1)
         {
             result.Add(from);
         }
