@@ -24,7 +24,6 @@ namespace UnityEngine
         public Transform parent { get => parent_transform; set => SetParent(value, true); }
         public Transform root => parent_transform == null ? this : parent_transform.root;
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public void SetParent(Transform new_parent) => SetParent(new_parent, true);

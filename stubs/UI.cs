@@ -12,7 +12,6 @@ namespace UnityEngine
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     public abstract class UnityEventBase
     {
@@ -24,14 +23,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void Invoke() => new List<UnityAction>(listeners).ForEach(l => l());
     }
-
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void Invoke(T0 arg0) => new List<UnityAction<T0>>(listeners).ForEach(l => l(arg0));
-    }
-
 }
 
 namespace UnityEngine.UI
@@ -79,11 +70,6 @@ namespace UnityEngine.UI
 
     public class InputField : Behaviour
     {
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         public string text = "";
-        public SubmitEvent onEndEdit = new SubmitEvent();
     }
 }
