@@ -116,7 +116,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool active_self = true;
         internal bool persistent;
-        internal bool is_asset;
 
         public string tag = "Untagged";
         public Transform transform { get; private set; }
