@@ -64,7 +64,8 @@ public abstract class GameTest
 
     /// <summary>Presses at a cell's centre, passes over the cells given and lets go.</summary>
     protected string drag(params (int x, int y)[] cells) =>
-        run(cells.Select((c, i) => (i == 0 ? "down " : "move ") + (c.x + 0.5f) + " " + (-c.y - 0.5f)).Append("up").Append("wait 0.5").ToArray());
+        run(cells.Select((c, i) => (i == 0 ? "down " : "move ") + FormattableString.Invariant($"{c.x + 0.5f} {-c.y - 0.5f}"))
+            .Append("up").Append("wait 0.5").ToArray());
 
     protected static Figure figure(string name) => GameZone.Instance.getFigureByName(name);
     protected static LampSocket socket(string colour) => GameZone.Instance.sockets.Find(s => s.color == colour);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -116,7 +117,7 @@ public class ToolTests : GameTest
         var dragged = figures.Last();
         var name = dragged.name;
         var at = dragged.getCurrentCellPosition();
-        run($"down {at.x + 0.5f} {-at.y - 0.5f}", "key space", "up", "wait 0.5");
+        run(FormattableString.Invariant($"down {at.x + 0.5f} {-at.y - 0.5f}"), "key space", "up", "wait 0.5");
         Assert.NotEqual(name, dragged.name);
         run("send LevelController saveFigureCollection true", "send LevelController saveStepsCollection true");
         var saved = FigureCollection.loadFromDebugFile("debug_file.xml", "");
