@@ -6,11 +6,9 @@ public class ScrollSnapRect : MonoBehaviour
 {
     public RectTransform content;
     public float page_width = 450;
-    public int current_page { get; private set; }
 
     public void SetPage(int page)
     {
-        current_page = page;
         content.anchoredPosition = new Vector2(-page * page_width, content.anchoredPosition.y);
     }
 }

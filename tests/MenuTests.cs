@@ -65,7 +65,7 @@ public class MenuTests : GameTest
         run("send MainMenuScene showPanelLeft Packs", "wait 1");
         GameController.Instance.current_level = 31;
         run("click pack1", "wait 1");
-        Assert.Equal(1, Object.FindObjectsOfType<ScrollSnapRect>()[0].current_page);
+        Assert.Equal(-450, Player.find("LevelsHolder").transform.localPosition.x);
         run("click Level_2", "wait 0.1");
         Assert.Equal("GamePlay_metal", scene);
         Assert.Equal(2, GameController.Instance.current_level);
