@@ -138,19 +138,20 @@ public class Player
 
     static string describe(GameObject go)
     {
-        var line = "";
+        var rotation = go.transform.rotation;
+        var line = Mathf.Abs(rotation.w) < 0.999999f ? " turned " + rotation.eulerAngles : "";
         foreach (var c in go.GetComponents<Component>())
         {
             switch (c)
             {
-                case Text t: line += $" \"{t.text.Replace("\n", "~")}\""; break;
+                case Text t: line += $" \"{t.text.Replace("\n", "~")}\"" + (t.enabled ? "" : " hidden"); break;
                 case Image i: line += $" image {i.color}" + (i.enabled ? "" : " hidden"); break;
                 case SpriteRenderer s: line += $" {s.color}" + (s.enabled ? "" : " hidden"); break;
                 case LineRenderer l:
-                    line += " line" + string.Concat(Enumerable.Range(0, l.positionCount).Select(p => " " + (Vector2)l.GetPosition(p)));
+                    line += $" line {l.startColor} {l.endColor}" + string.Concat(Enumerable.Range(0, l.positionCount).Select(p => " " + (Vector2)l.GetPosition(p)));
                     break;
                 case Button b: line += b.interactable ? " button" : " button locked"; break;
-                case Animator a: line += $" animator {a.state}"; break;
+                case Animator a: line += $" animator {a.state}" + string.Concat(a.floatParameters.Select(f => $" {f.Key} {f.Value:0.##}")); break;
                 case Collider2D col: if (!col.enabled) line += " collider off"; break;
                 case InputField f: line += $" input \"{f.text}\""; break;
             }

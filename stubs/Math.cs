@@ -68,6 +68,13 @@ namespace UnityEngine
 
         public static Quaternion Euler(float x, float y, float z) => axis(y, 0, 1, 0) * axis(x, 1, 0, 0) * axis(z, 0, 0, 1);
         public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
+        // Degrees in [0, 360), undoing Euler's order: z first, then x, then y.
+        public Vector3 eulerAngles => new Vector3(degrees(Math.Asin(Math.Clamp(2 * (w * x - y * z), -1, 1))),
+            degrees(Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y))),
+            degrees(Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z))));
+
+        static float degrees(double radians) => (float)((radians * 180 / Math.PI + 360) % 360);
+
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(

@@ -48,6 +48,7 @@ namespace UnityEngine
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
         public string state { get; private set; } = "";
+        public IReadOnlyDictionary<string, float> floatParameters => floats;
 
         internal override void engineAwake() => behaviours.ForEach(b => Engine.send(b, "Awake"));
 
