@@ -1,8 +1,8 @@
+// Stands in for the app store's billing service (Unity IAP). It answers every purchase unpaid and
+// owns nothing, unless a test's own call sets paid or owned; nothing else sets them.
 using System;
 using System.Collections.Generic;
 
-// Stands in for the app store's billing service (Unity IAP). It answers every purchase unpaid and
-// owns nothing, unless a test's own call sets paid or owned; nothing else sets them.
 namespace UnityEngine.Purchasing
 {
     public static class BillingService
