@@ -337,8 +337,10 @@ public class LevelController : MonoBehaviour
 	}
 
 	public void saveStepsCollection(bool to_common_file) {
-		figure_collection.Steps.Clear();
-		// The list is shared by reference, so steps added later also appear in the collection.
+		// The list is shared by reference, so steps added later also appear in the collection; once
+		// shared, clearing it would empty the recorded steps.
+		if (figure_collection.Steps != debug_steps)
+			figure_collection.Steps.Clear();
 		figure_collection.Steps = debug_steps;
 		string file_name = to_common_file ? "debug_file.xml" : debug_package_name + "_level" + debug_level_number + ".xml";
 		figure_collection.SaveToDebugFile(file_name);

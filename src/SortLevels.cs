@@ -30,8 +30,14 @@ public class DebugSortButton : MonoBehaviour
 
     public void endEdit(string value)
     {
-        // int.Parse throws on text that is not a number; an empty field throws too.
-        current_index = int.Parse(value);
+        // An empty field or text that is not a number shows the index in force again.
+        int index;
+        if (!int.TryParse(value, out index))
+        {
+            input.text = current_index.ToString();
+            return;
+        }
+        current_index = index;
         input.GetComponent<Image>().color = (current_index != start_index) ? changed_color : default_color;
     }
 
@@ -72,6 +78,9 @@ public class SortLevels : MonoBehaviour
         // Output goes into a separate "_sorted" folder, so source files are never overwritten.
         string new_path = Path.Combine(default_path, new_package_name + "_sorted");
         Directory.CreateDirectory(new_path);
+        // An earlier save's files are removed, so only a repeated new index meets an existing file.
+        foreach (string old_file in Directory.GetFiles(new_path, new_package_name + "_level*.xml"))
+            File.Delete(old_file);
 
         for (int i = 0; i < 150; i++)
         {

@@ -116,7 +116,16 @@ public class Stage2_generation : MonoBehaviour
         {
             way(from, path[(int)from, (int)to], path, result);
 
-            result.Add(to);
+            if (path[(int)from, (int)to] == -1)
+            {
+                result.Add(to);
+            }
+            else
+            {
+                // The second half starts at the middle vertex again, so it is taken off the first.
+                result.RemoveAt(result.Count - 1);
+                way(path[(int)from, (int)to], to, path, result);
+            }
         }
     }
 

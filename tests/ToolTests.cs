@@ -119,12 +119,30 @@ public class ToolTests : GameTest
         var at = dragged.getCurrentCellPosition();
         run(FormattableString.Invariant($"down {at.x + 0.5f} {-at.y - 0.5f}"), "key space", "up", "wait 0.5");
         Assert.NotEqual(name, dragged.name);
-        run("send LevelController saveFigureCollection true", "send LevelController saveStepsCollection true");
+        // Saved twice: the second save keeps the steps that the first one shared.
+        run("send LevelController saveFigureCollection true", "send LevelController saveStepsCollection true",
+            "send LevelController saveStepsCollection true");
         var saved = FigureCollection.loadFromDebugFile("debug_file.xml", "");
         Assert.Equal(figures.Count, saved.Figures.Count);
         Assert.Contains(saved.Figures, f => dragged.name.StartsWith(f.Type));
         Assert.Equal(dragged.figure_name, Assert.Single(saved.Steps).Name);
         Assert.Equal(GameZone.Instance.sockets[0].color, Assert.Single(saved.LampSockets).Type);
+
+        // Cells 0 to 3 in a row: each half of a way is expanded through its middle vertex, and
+        // cell 0 is a cell like any other.
+        var middle = new float[4, 4];
+        for (int i = 0; i < 4; i++)
+            for (int j = 0; j < 4; j++)
+                middle[i, j] = -1;
+        middle[0, 3] = middle[2, 0] = 1;
+        middle[1, 3] = middle[3, 0] = 2;
+        var stage2 = Player.find("Stage2").GetComponent<Stage2_generation>();
+        var there = new List<float>();
+        var back = new List<float>();
+        stage2.way(0, 3, middle, there);
+        stage2.way(3, 0, middle, back);
+        Assert.Equal(new List<float> { 0, 1, 2, 3 }, there);
+        Assert.Equal(new List<float> { 3, 2, 1, 0 }, back);
     }
 
     [Fact]
@@ -143,6 +161,9 @@ public class ToolTests : GameTest
         Assert.Equal("level 3", File.ReadAllText(Path.Combine(sorted, "pack1_level150.xml")));
         Assert.Equal("level 150", File.ReadAllText(Path.Combine(sorted, "pack1_level3.xml")));
         Assert.Equal("level 7", File.ReadAllText(Path.Combine(sorted, "pack1_level7.xml")));
+        // A second save writes the numbering in force over the first one's files.
+        run("send Row(Clone)#3 endEdit 3", "send Row(Clone)#150 endEdit 150", "send SortLevels saveNewPackage");
+        Assert.Equal("level 3", File.ReadAllText(Path.Combine(sorted, "pack1_level3.xml")));
     }
 
     [Fact]
@@ -168,6 +189,11 @@ public class ToolTests : GameTest
         drag((2, 1), (1, 1));
         drag((1, 2), (0, 2));
         drag((1, 1), (2, 1));
-        Assert.InRange(star.GetFloat("speed"), 0.8f, 1.2f);
+        var speed = star.GetFloat("speed");
+        Assert.InRange(speed, 0.8f, 1.2f);
+        // The second star's fall plays the third's again, with a speed rolled anew.
+        drag((0, 2), (1, 2));
+        drag((2, 1), (1, 1));
+        Assert.NotEqual(speed, star.GetFloat("speed"));
     }
 }
