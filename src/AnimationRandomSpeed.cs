@@ -12,7 +12,7 @@ public class AnimationRandomSpeed : StateMachineBehaviour
     private void Awake()
     {
         // Range between minSpeed and maxSpeed; StateMachineBehaviour gets no per-frame Update
-        // call, so the value from Awake is the one reused.
+        // call, so each state entry rolls a new value.
         speed = Random.Range(minSpeed, maxSpeed);
     }
 
@@ -23,7 +23,7 @@ public class AnimationRandomSpeed : StateMachineBehaviour
 
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        
+        speed = Random.Range(minSpeed, maxSpeed);
         animator.SetFloat("speed", speed);
     }
 }

@@ -121,6 +121,7 @@ public class HelpHint : MonoBehaviour
         {
             hint_enabled = false;
             GameZone.Instance.disableFiguresCollider(false);
+            GameZone.Instance.hideHelpArrow();
             return;
         }
         target_pos = new Vector2(steps[current_step].X, steps[current_step].Y);

@@ -323,7 +323,7 @@ public class LampSocket : MonoBehaviour {
 		StartCoroutine(CommonIncludes.universalPingPongLerpColor(line_rend.startColor, ready_color, 0.5f, false, item 
 			=> line_rend.startColor = item
 		));
-		StartCoroutine(CommonIncludes.universalPingPongLerpColor(line_rend.startColor, ready_color, 0.5f, false, item 
+		StartCoroutine(CommonIncludes.universalPingPongLerpColor(line_rend.endColor, ready_color, 0.5f, false, item 
 			=> line_rend.endColor = item
 		));
 		StartCoroutine(CommonIncludes.universalPingPongLerpColor(socket_mid.color, ready_color, 0.5f, false, item 
