@@ -38,7 +38,7 @@ public class GameController : MonoBehaviour
             ProfileManager.setProperty("hint_count", default_hints_count);
             ProfileManager.saveProfile();
         }
-        soundOn = ProfileManager.getProperty("sound_active", 1) == 1 ? true : false;
+        soundOn = ProfileManager.getProperty("sound_active", 1) == 1;
         // The stored integer is cast to THEME_TYPE without a range check.
         theme = (THEME_TYPE)ProfileManager.getProperty("theme", 0);
     }
