@@ -172,8 +172,6 @@ public class Move : MonoBehaviour
         Vector3 nearest_point = new Vector3();
         Vector3 point_on_figure = new Vector3();
 
-        Vector3 final_calc;
-
         float lower_distance = Mathf.Infinity;
 
         foreach (GameObject rp in raycast_points)
@@ -208,8 +206,7 @@ public class Move : MonoBehaviour
 
         // Shifts the block's position by edge-to-bound distance, e.g. bound at y=5, edge at y=3,
         // position y=2 gives a limit of y=4.
-        final_calc = (Vector3)nearest_point - (Vector3)point_on_figure + (Vector3)transform.position;
-        return final_calc;
+        return nearest_point - point_on_figure + transform.position;
     }
 
     void OnMouseDrag()
@@ -272,7 +269,7 @@ public class Move : MonoBehaviour
         float elapsed_time = 0f;
 
         // The snap target is the cell centre moved 2 units back on z.
-        Vector3 to_pos = (CellController.Instance.getCell(figure_component.getCurrentCellPosition())).transform.localPosition - new Vector3(0,0,2f);
+        Vector3 to_pos = CellController.Instance.getCell(figure_component.getCurrentCellPosition()).transform.localPosition - new Vector3(0,0,2f);
         Vector3 from_pos = transform.localPosition;
 
 
