@@ -78,16 +78,15 @@ public static class CommonIncludes
         if (_obj.GetComponent<Renderer>())
             _obj.GetComponent<Renderer>().enabled = b;
         Component[] images = _obj.GetComponentsInChildren(typeof(Renderer));
-        foreach (Component img in images)
+        foreach (Renderer img in images)
         {
-            var img1 = (Renderer)img;
-            img1.enabled = b;
+            img.enabled = b;
         }
     }
 
     public static Color ConvertColor(int r, int g, int b, int a)
     {
-        return new Color((r / 255f), (g / 255f), (b / 255f), (a / 255f));
+        return new Color(r / 255f, g / 255f, b / 255f, a / 255f);
     }
 
     public static string getThemeString(THEME_TYPE type)
