@@ -108,7 +108,7 @@ public class MainMenuScene : MonoBehaviour
         {
             current_panel.SetActive(true);
         }
-        current_hits_text.text = StringDictionary.getTextWithParameter<int>("current_hints", ProfileManager.getProperty("hint_count", 0));
+        current_hits_text.text = StringDictionary.getTextWithParameter("current_hints", ProfileManager.getProperty("hint_count", 0));
         foreach (MarketProduct prod in MarketProduct.products)
         {
             if(Application.platform == RuntimePlatform.Android)
@@ -135,12 +135,12 @@ public class MainMenuScene : MonoBehaviour
         bool from_save = ProfileManager.getProperty("sound_active", 1) == 1;
         GameObject settings_panel = all_panels.Find(p => p.name == "Settings");
         sound_button_text = CommonIncludes.getChildGameObject(settings_panel, "SoundText").GetComponent<Text>();
-        sound_button_text.text = StringDictionary.getTextWithKeyParameter<string>("Sound", from_save ? "On" : "Off");
+        sound_button_text.text = StringDictionary.getTextWithKeyParameter("Sound", from_save ? "On" : "Off");
         sound_button_wave = CommonIncludes.getChildGameObject(settings_panel, "SoundWave");
         sound_button_wave.SetActive(from_save);
         
         theme_button_text = CommonIncludes.getChildGameObject(settings_panel, "ThemeText").GetComponent<Text>();
-        theme_button_text.text = StringDictionary.getTextWithKeyParameter<string>("Theme",
+        theme_button_text.text = StringDictionary.getTextWithKeyParameter("Theme",
                 CommonIncludes.getThemeString(GameController.Instance.theme));
         if (GameController.Instance.show_settings_panel)
         {
@@ -248,7 +248,7 @@ public class MainMenuScene : MonoBehaviour
         int last_sound_setting = ProfileManager.getProperty("sound_active",1);
         // Switches between 1 and 0; the default 1 means sound is on when nothing is saved.
         int new_setting = (last_sound_setting + 1) % 2;
-        sound_button_text.text = StringDictionary.getTextWithKeyParameter<string>("Sound", new_setting == 1 ? "On" : "Off");
+        sound_button_text.text = StringDictionary.getTextWithKeyParameter("Sound", new_setting == 1 ? "On" : "Off");
         sound_button_wave.SetActive(new_setting == 1);
         ProfileManager.setProperty("sound_active", new_setting);
         ProfileManager.saveProfile();
@@ -268,7 +268,7 @@ public class MainMenuScene : MonoBehaviour
         GameController.Instance.theme = (THEME_TYPE)type;
         ProfileManager.setProperty("theme", type);
         ProfileManager.saveProfile();
-        theme_button_text.text = StringDictionary.getTextWithKeyParameter<string>("Theme",
+        theme_button_text.text = StringDictionary.getTextWithKeyParameter("Theme",
             CommonIncludes.getThemeString((THEME_TYPE)type));
         GameController.Instance.show_settings_panel = true;
         // Cleared so the reloaded menu opens the settings panel, not a pack.
@@ -336,7 +336,7 @@ public class MainMenuScene : MonoBehaviour
     {
         if (Instance)
         {
-            Instance.current_hits_text.text = StringDictionary.getTextWithParameter<int>("current_hints", ProfileManager.getProperty("hint_count", 0));
+            Instance.current_hits_text.text = StringDictionary.getTextWithParameter("current_hints", ProfileManager.getProperty("hint_count", 0));
         }
     }
 
