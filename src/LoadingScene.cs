@@ -50,8 +50,7 @@ public class LoadingScene : MonoBehaviour {
         // letters that is about 0.8 s.
         for (int i = 0; i < letters_list.Count; ++i)
         {
-            Color t_color = Color.white;
-            StartCoroutine(single_coroutine(letters_list[i], t_color));
+            StartCoroutine(single_coroutine(letters_list[i], Color.white));
             yield return new WaitForSeconds(0.1f);
         }
         yield return new WaitForSeconds(0.1f);
