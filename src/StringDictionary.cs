@@ -179,9 +179,7 @@ public class StringDictionary : MonoBehaviour
     public static string getTextByKey(string key)
     {
         
-        string stringToReturn = "";
- 
-        stringToReturn = getText("%" + key + "%");
+        string stringToReturn = getText("%" + key + "%");
 
         //Return the key value itself.
         if (stringToReturn[0] == '%'){
@@ -201,9 +199,7 @@ public class StringDictionary : MonoBehaviour
     public static string getTextWithParameter<T>(string key, T parameter)
     {
 
-        string stringToReturn = "";
-
-        stringToReturn = getTextByKey(key);
+        string stringToReturn = getTextByKey(key);
  
         //If a key doesn not exist return the key
         if(("%" + key + "%") == stringToReturn){
@@ -225,9 +221,7 @@ public class StringDictionary : MonoBehaviour
     public static string getTextWithKeyParameter<T>(string key, T key_parameter)
     {
 
-        string stringToReturn = "";
-
-        stringToReturn = getTextByKey(key);
+        string stringToReturn = getTextByKey(key);
  
         //If a key doesn not exist return the key
         if(("%" + key + "%") == stringToReturn){
