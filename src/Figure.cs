@@ -76,17 +76,17 @@ public class Figure : MonoBehaviour
     /// </summary>
     private void updateCurrentCellPosition()
     {
-        Vector2 ray_point;
+        Vector2 ray_direction;
         if (move_component.move_direction == MOVE_DIRECTION.MOVE_TOP)
-            ray_point = Vector2.up;
+            ray_direction = Vector2.up;
         else if (move_component.move_direction == MOVE_DIRECTION.MOVE_BOTTOM)
-            ray_point = Vector2.down;
+            ray_direction = Vector2.down;
         else if (move_component.move_direction == MOVE_DIRECTION.MOVE_LEFT)
-            ray_point = Vector2.left;
+            ray_direction = Vector2.left;
         else
-            ray_point = Vector2.right;
+            ray_direction = Vector2.right;
 
-        var hits = Physics2D.RaycastAll(move_component.getMainRaycastPoint().transform.position, ray_point, 500);
+        var hits = Physics2D.RaycastAll(move_component.getMainRaycastPoint().transform.position, ray_direction, 500);
         foreach (var h in hits)
         {
             if (h.transform.tag == "cell")
