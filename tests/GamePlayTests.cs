@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 9 to 15 of the design, on the first level of the first pack: a board of 6 x 6 whose block
+/// The gameplay, on the first level of the first pack: a board of 6 x 6 whose block
 /// F3 on (2, 1)-(3, 1) must slide one cell left before the red line can run from its socket on
 /// (3, 2) up and along the top row to its lamp on (0, 0); blue runs from (3, 5) to (0, 4).
 /// </summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>Jobs 1 to 8 of the design: loading, texts, the menu's panels, settings, store and ads.</summary>
+/// <summary>Loading, texts, the menu's panels, settings, store and ads.</summary>
 public class MenuTests : GameTest
 {
     [Fact]

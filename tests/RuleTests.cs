@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>The rules that the jobs rest on: stars and records, level files, texts, purchases.</summary>
+/// <summary>The rules that the game rests on: stars and records, level files, texts, purchases.</summary>
 public class RuleTests : GameTest
 {
     [Fact]

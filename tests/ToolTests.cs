@@ -7,8 +7,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 11, 16 to 19 of the design: the line rules on an open board, the profile across runs, the
-/// level editor, the level sorter and the decorations.
+/// The line rules on an open board, the profile across runs, the level editor, the level sorter
+/// and the decorations.
 /// </summary>
 public class ToolTests : GameTest
 {
